@@ -73,13 +73,13 @@ namespace dordeDex.Tests
         }
 
         [Fact]
-        public void CallReturnsAndTheErrorIsWrittenWhenTheTargetThrows()
+        public void TargetExceptionIsWrittenAndReachesTheCaller()
         {
             using (LogServiceStub logService = new LogServiceStub(received))
             {
                 logService.Start();
                 QueryParam unknownColumn = new QueryParam { Filter = new Dictionary<string, object> { { "Author", "Herbert" } } };
-                Assert.Null(service.QueryByParam(unknownColumn, db));
+                Assert.Throws<KeyNotFoundException>(() => service.QueryByParam(unknownColumn, db));
             }
             Assert.False(File.Exists(received));
             Assert.Contains("method=Intercept message=The given key 'Author' was not present in the dictionary.", TextLog());

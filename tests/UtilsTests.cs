@@ -45,7 +45,7 @@ namespace dordeDex.Tests
         }
 
         [Fact]
-        public void LzwGivesTheKnownCodesAndDecodesBack()
+        public void LzwGivesTheKnownCodesFromEachBaseTableAndDecodesBack()
         {
             LZW lzw = new LZW(new Dictionary<string, int> { { "A", 1 }, { "B", 2 } });
             Assert.Equal(new List<int> { 1, 2, 3 }, lzw.Compress("ABAB"));
@@ -53,6 +53,11 @@ namespace dordeDex.Tests
             {
                 Assert.Equal(text, lzw.Decompress(lzw.Compress(text)));
             }
+
+            Assert.Equal(new List<int> { 1, 2, 3 }, new LZW(new Dictionary<byte, int> { { 65, 1 }, { 66, 2 } }).Compress("ABAB"));
+            LZW noTable = new LZW();
+            Assert.Equal(new List<int> { 'A', 'B', char.MaxValue + 1 }, noTable.Compress("ABAB"));
+            Assert.Equal("ABC字ABC字", noTable.Decompress(noTable.Compress("ABC字ABC字")));
         }
 
         [Fact]

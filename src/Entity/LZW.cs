@@ -1,7 +1,9 @@
 /*
  * Encodes a string into a list of integer codes with LZW and decodes such a list back, both
- * starting from an optional base table given to the constructor. Each call copies that table into
- * a fresh working dictionary, so calls never change it and an instance can be reused. Decoding
+ * starting from a base table: the string table given to the constructor, the byte table given to it
+ * with each byte standing for the character of the same value, or, with no table, every character
+ * standing for its own value. Each call copies that table into a fresh working dictionary, so calls
+ * never change it and an instance can be reused. Decoding
  * needs the same base table as encoding, since new codes are numbered on from its largest value in
  * the same order on both sides.
  */
@@ -33,7 +35,11 @@ namespace dordeDex.Common.Entity
         /// 构造函数
         /// </summary>
         public LZW()
-        { }
+        {
+            myBaseDir = new Dictionary<string, int>();
+            for (int i = 0; i <= char.MaxValue; i++)
+                myBaseDir.Add(((char)i).ToString(), i);
+        }
 
         /// <summary>
         /// 构造函数
@@ -50,6 +56,9 @@ namespace dordeDex.Common.Entity
         public LZW(Dictionary<byte, int> myBaseByteDir)
         {
             this.myBaseByteDir = myBaseByteDir;
+            myBaseDir = new Dictionary<string, int>();
+            foreach (KeyValuePair<byte, int> kvp in myBaseByteDir)
+                myBaseDir.Add(((char)kvp.Key).ToString(), kvp.Value);
         }
 
         /// <summary>

@@ -2,7 +2,7 @@
  * Wraps calls on a Castle DynamicProxy proxy: after the target method runs, it sends the call
  * time, the user and page given to the constructor, the machine's IPv4 address and the method name
  * to a local log service, then writes the method signature to a text log. Any exception, from the
- * target or from logging, is written to the log directory and not rethrown.
+ * target or from logging, is written to the log directory; one from the target is then rethrown.
  */
 using Castle.DynamicProxy;
 using dordeDex.Properties;
@@ -52,6 +52,7 @@ namespace dordeDex.Common.Entity
         {
             // When InvocationTarget is null, Proceed is never called, so the call neither runs nor
             // is logged.
+            bool proceeded = false;
             try
             {
                 //父类型为空 则为接口调用
@@ -59,6 +60,7 @@ namespace dordeDex.Common.Entity
                 {
                     //调用方法
                     invocation.Proceed();
+                    proceeded = true;
                     //方法名：控制器
                     var className = invocation.GetType().Name;
                     //调用时间
@@ -78,9 +80,11 @@ namespace dordeDex.Common.Entity
             }
             catch (Exception ex)
             {
-                // Because this catch also covers Proceed, an exception from the target method ends
-                // here and the caller sees a normal return.
+                // A logging failure leaves the call's result in place; an exception from the target
+                // method reaches the caller.
                 LogTextHelper.WriteLog(Resources.LogDir, ToString(), "Intercept", ex.Message);
+                if (!proceeded)
+                    throw;
             }
         }
 
