@@ -78,9 +78,8 @@ namespace dordeDex.Common.Dao
             string strsql = String.Format("SELECT * FROM {0} WHERE 1=1",GetTableName());
             List<SqlParameter> parameters = new List<SqlParameter>();
             //相等查询
-            foreach (string item in filter.Keys)
+            foreach (string key in filter.Keys)
             {
-                var key = item;
                 if (filter[key] != null && !string.IsNullOrEmpty(filter[key] + ""))
                 {
                     parameters.Add(new SqlParameter("@F_"+key, filter[key]));
@@ -88,9 +87,8 @@ namespace dordeDex.Common.Dao
                 }
             }
             //模糊查询
-            foreach (string item in search.Keys)
+            foreach (string key in search.Keys)
             {
-                var key = item;
                 if (search[key] != null && !string.IsNullOrEmpty(search[key] + ""))
                 {
                     parameters.Add(new SqlParameter("@S_" + key, "%" + search[key] + "%"));
@@ -98,9 +96,8 @@ namespace dordeDex.Common.Dao
                 }
             }
             //dateTime小于或等于
-            foreach (string item in leqd.Keys)
+            foreach (string key in leqd.Keys)
             {
-                var key = item;
                 if (leqd[key] != null && !string.IsNullOrEmpty(leqd[key] + ""))
                 {
                     parameters.Add(new SqlParameter("@LEQD_" + key, leqd[key]));
@@ -108,9 +105,8 @@ namespace dordeDex.Common.Dao
                 }
             }
             //dateTime大于或等于
-            foreach (string item in geqd.Keys)
+            foreach (string key in geqd.Keys)
             {
-                var key = item;
                 if (geqd[key] != null && !string.IsNullOrEmpty(geqd[key] + ""))
                 {
                     parameters.Add(new SqlParameter("@GEQD_" + key, geqd[key]));
@@ -118,9 +114,8 @@ namespace dordeDex.Common.Dao
                 }
             }
             //小于日期
-            foreach (string item in ltd.Keys)
+            foreach (string key in ltd.Keys)
             {
-                var key = item;
                 if (ltd[key] != null && !string.IsNullOrEmpty(ltd[key] + ""))
                 {
                     parameters.Add(new SqlParameter("@LTD_" + key, ltd[key]));
@@ -128,9 +123,8 @@ namespace dordeDex.Common.Dao
                 }
             }
             //大于日期
-            foreach (string item in gtd.Keys)
+            foreach (string key in gtd.Keys)
             {
-                var key = item;
                 if (gtd[key] != null && !string.IsNullOrEmpty(gtd[key] + ""))
                 {
                     parameters.Add(new SqlParameter("@GTD_" + key, gtd[key]));
@@ -138,9 +132,8 @@ namespace dordeDex.Common.Dao
                 }
             }
             //小于或等于
-            foreach (string item in leq.Keys)
+            foreach (string key in leq.Keys)
             {
-                var key = item;
                 if (leq[key] != null && !string.IsNullOrEmpty(leq[key] + ""))
                 {
                     parameters.Add(new SqlParameter("@LEQ_" + key, leq[key]));
@@ -148,9 +141,8 @@ namespace dordeDex.Common.Dao
                 }
             }
             //大于或等于
-            foreach (string item in geq.Keys)
+            foreach (string key in geq.Keys)
             {
-                var key = item;
                 if (geq[key] != null && !string.IsNullOrEmpty(geq[key] + ""))
                 {
                     parameters.Add(new SqlParameter("@GEQ_" + key, geq[key]));
@@ -158,9 +150,8 @@ namespace dordeDex.Common.Dao
                 }
             }
             //小于
-                foreach (string item in lt.Keys)
+                foreach (string key in lt.Keys)
                 {
-                    var key = item;
                     if (lt[key] != null && !string.IsNullOrEmpty(lt[key] + ""))
                     {
                         parameters.Add(new SqlParameter("@LT_" + key, lt[key]));
@@ -168,9 +159,8 @@ namespace dordeDex.Common.Dao
                     }
                 }
             //大于
-               foreach (string item in gt.Keys)
+               foreach (string key in gt.Keys)
                {
-                   var key = item;
                    if (gt[key] != null && !string.IsNullOrEmpty(gt[key] + ""))
                    {
                        parameters.Add(new SqlParameter("@GT_" + key, gt[key]));
@@ -178,9 +168,8 @@ namespace dordeDex.Common.Dao
                    }
                }
             //不等于
-               foreach (string item in neq.Keys)
+               foreach (string key in neq.Keys)
                {
-                   var key = item;
                    if (neq[key] != null && !string.IsNullOrEmpty(neq[key] + ""))
                    {
                        parameters.Add(new SqlParameter("@NEQ_" + key, neq[key]));
@@ -189,9 +178,8 @@ namespace dordeDex.Common.Dao
                }
             //排序order
                strsql += " ORDER BY ";
-               foreach (string item in order.Keys)
+               foreach (string key in order.Keys)
                {
-                   var key = item;
                    string orderWay = string.IsNullOrEmpty(order[key] + "") ? "DESC" : order[key].ToString().ToUpper();
                    orderWay = orderWay == "ASC" ? "ASC" : "DESC";
                    parameters.Add(new SqlParameter("@O_" + key, order[key]));
@@ -265,9 +253,8 @@ namespace dordeDex.Common.Dao
             List<SqlParameter> parameters = new List<SqlParameter>();
             //排序order
             string orderStr = "";
-               foreach (string item in order.Keys)
+               foreach (string key in order.Keys)
                {
-                   var key = item;
                    string orderWay = string.IsNullOrEmpty(order[key] + "") ? "DESC" : order[key].ToString().ToUpper();
                    orderWay = orderWay == "ASC" ? "ASC" : "DESC";
                    parameters.Add(new SqlParameter("@O_" + key, order[key]));
@@ -284,9 +271,8 @@ namespace dordeDex.Common.Dao
                    List<SqlParameter> breakParameters = new List<SqlParameter>();
 
             //相等查询
-            foreach (string item in filter.Keys)
+            foreach (string key in filter.Keys)
             {
-                var key = item;
                 if (filter[key] != null && !string.IsNullOrEmpty(filter[key] + ""))
                 {
                     parameters.Add(new SqlParameter("@F_"+key, filter[key]));
@@ -297,9 +283,8 @@ namespace dordeDex.Common.Dao
                 }
             }
             //模糊查询
-            foreach (string item in search.Keys)
+            foreach (string key in search.Keys)
             {
-                var key = item;
                 if (search[key] != null && !string.IsNullOrEmpty(search[key] + ""))
                 {
                     parameters.Add(new SqlParameter("@S_" + key, "%" + search[key] + "%"));
@@ -309,9 +294,8 @@ namespace dordeDex.Common.Dao
                 }
             }
             //dateTime小于或等于
-            foreach (string item in leqd.Keys)
+            foreach (string key in leqd.Keys)
             {
-                var key = item;
                 if (leqd[key] != null && !string.IsNullOrEmpty(leqd[key] + ""))
                 {
                     parameters.Add(new SqlParameter("@LEQD_" + key, leqd[key]));
@@ -321,9 +305,8 @@ namespace dordeDex.Common.Dao
                 }
             }
             //dateTime大于或等于
-            foreach (string item in geqd.Keys)
+            foreach (string key in geqd.Keys)
             {
-                var key = item;
                 if (geqd[key] != null && !string.IsNullOrEmpty(geqd[key] + ""))
                 {
                     parameters.Add(new SqlParameter("@GEQD_" + key, geqd[key]));
@@ -333,9 +316,8 @@ namespace dordeDex.Common.Dao
                 }
             }
             //小于日期
-            foreach (string item in ltd.Keys)
+            foreach (string key in ltd.Keys)
             {
-                var key = item;
                 if (ltd[key] != null && !string.IsNullOrEmpty(ltd[key] + ""))
                 {
                     parameters.Add(new SqlParameter("@LTD_" + key, ltd[key]));
@@ -345,9 +327,8 @@ namespace dordeDex.Common.Dao
                 }
             }
             //大于日期
-            foreach (string item in gtd.Keys)
+            foreach (string key in gtd.Keys)
             {
-                var key = item;
                 if (gtd[key] != null && !string.IsNullOrEmpty(gtd[key] + ""))
                 {
                     parameters.Add(new SqlParameter("@GTD_" + key, gtd[key]));
@@ -357,9 +338,8 @@ namespace dordeDex.Common.Dao
                 }
             }
             //小于或等于
-            foreach (string item in leq.Keys)
+            foreach (string key in leq.Keys)
             {
-                var key = item;
                 if (leq[key] != null && !string.IsNullOrEmpty(leq[key] + ""))
                 {
                     parameters.Add(new SqlParameter("@LEQ_" + key, leq[key]));
@@ -369,9 +349,8 @@ namespace dordeDex.Common.Dao
                 }
             }
             //大于或等于
-            foreach (string item in geq.Keys)
+            foreach (string key in geq.Keys)
             {
-                var key = item;
                 if (geq[key] != null && !string.IsNullOrEmpty(geq[key] + ""))
                 {
                     parameters.Add(new SqlParameter("@GEQ_" + key, geq[key]));
@@ -381,9 +360,8 @@ namespace dordeDex.Common.Dao
                 }
             }
             //小于
-            foreach (string item in lt.Keys)
+            foreach (string key in lt.Keys)
             {
-                var key = item;
                 if (lt[key] != null && !string.IsNullOrEmpty(lt[key] + ""))
                 {
                     parameters.Add(new SqlParameter("@LT_" + key, lt[key]));
@@ -393,9 +371,8 @@ namespace dordeDex.Common.Dao
                 }
             }
             //大于
-            foreach (string item in gt.Keys)
+            foreach (string key in gt.Keys)
             {
-                var key = item;
                 if (gt[key] != null && !string.IsNullOrEmpty(gt[key] + ""))
                 {
                     parameters.Add(new SqlParameter("@GT_" + key, gt[key]));
@@ -405,9 +382,8 @@ namespace dordeDex.Common.Dao
                 }
             }
             //不等于
-            foreach (string item in neq.Keys)
+            foreach (string key in neq.Keys)
             {
-                var key = item;
                 if (neq[key] != null && !string.IsNullOrEmpty(neq[key] + ""))
                 {
                     parameters.Add(new SqlParameter("@NEQ_" + key, neq[key]));
@@ -418,7 +394,7 @@ namespace dordeDex.Common.Dao
             }
 
             totalNum = dbModel.Database.SqlQuery<int>(strsql, parameters.ToArray()).ToList()[0];
-            int totalPage = Convert.ToInt32(totalNum / pageSize);
+            int totalPage = totalNum / pageSize;
             if (totalNum % pageSize > 0)
             {
                 totalPage++;
@@ -491,7 +467,7 @@ namespace dordeDex.Common.Dao
          * */
         public virtual int Delete(int id, DbContext dbModel)
         {
-            int num = Delete(new List<int> { id },dbModel);
+            Delete(new List<int> { id },dbModel);
             return id;
         }
         /**
@@ -502,9 +478,9 @@ namespace dordeDex.Common.Dao
 
             foreach (int id in ids)
             {
-                object tt = Activator.CreateInstance(typeof(T));
-                ((T)tt).Id = id;
-                S tInstance = ToOrm((T)tt);
+                T tt = (T)Activator.CreateInstance(typeof(T));
+                tt.Id = id;
+                S tInstance = ToOrm(tt);
                 dbModel.Set<S>().Attach(tInstance);
                 dbModel.Set<S>().Remove(tInstance);
             }
