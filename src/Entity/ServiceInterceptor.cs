@@ -61,8 +61,6 @@ namespace dordeDex.Common.Entity
                     //调用方法
                     invocation.Proceed();
                     proceeded = true;
-                    //方法名：控制器
-                    var className = invocation.GetType().Name;
                     //调用时间
                     var time = DateTime.Now.ToString();
                     //用户名称
@@ -72,9 +70,9 @@ namespace dordeDex.Common.Entity
                     //页面
                     var page = pageAddress;
                     //方法名称
-                    var methodName = invocation.Method.Name.ToString();
+                    var methodName = invocation.Method.Name;
                     //保存日志
-                    var result = HttpHelper.GetHttpResponse("http://localhost:2022/Log/Savelog", new { time, username, ip, page, methodName }, 5000);
+                    HttpHelper.GetHttpResponse("http://localhost:2022/Log/Savelog", new { time, username, ip, page, methodName }, 5000);
                     LogTextHelper.WriteLine(Resources.LogDir, "method={0}", invocation.Method.ToString());
                 }
             }
