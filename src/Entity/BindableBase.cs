@@ -18,10 +18,10 @@ namespace dordeDex.Common.Entity
         }
         protected virtual void OnPropertyChanged(string propertyName)
         {
-            PropertyChangedEventHandler PropertyChanged = this.PropertyChanged;
-            if (PropertyChanged != null)
+            PropertyChangedEventHandler handler = this.PropertyChanged;
+            if (handler != null)
             {
-                PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+                handler(this, new PropertyChangedEventArgs(propertyName));
             }
         }  
 		
