@@ -3,9 +3,8 @@
  * starting from a base table: the string table given to the constructor, the byte table given to it
  * with each byte standing for the character of the same value, or, with no table, every character
  * standing for its own value. Each call copies that table into a fresh working dictionary, so calls
- * never change it and an instance can be reused. Decoding
- * needs the same base table as encoding, since new codes are numbered on from its largest value in
- * the same order on both sides.
+ * never change it and an instance can be reused. Decoding needs the same base table as encoding,
+ * since new codes are numbered on from its largest value in the same order on both sides.
  */
 using System.Collections.Generic;
 
